@@ -38,7 +38,7 @@ namespace AssinadorV2
         String FToken = String.Empty;
         String FUser = String.Empty;
         String FSerial = String.Empty;
-        String _BaseURL = "https://signing-api.example/";
+        String _BaseURL = Authentication.BaseURL;
         String _FToast;
         Color FToastColor = Color.DimGray;
 
