@@ -1,7 +1,7 @@
 namespace AssinadorV2
 {
     /// <summary>
-    /// O .NET Framework não gera esta classe; aplica os estilos visuais antes de criar qualquer form.
+    /// .NET Framework has no generator for this class: it turns on visual styles before any form exists.
     /// </summary>
     internal static class ApplicationConfiguration
     {

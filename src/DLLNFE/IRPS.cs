@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 namespace DLLNFE
 {
     /// <summary>
-    /// Interface COM da assinatura de RPS, implementada por <see cref="RPS"/>.
+    /// The COM interface of the RPS signing, implemented by <see cref="RPS"/>.
     /// </summary>
     [ComVisible(true)]
     [Guid("C69E27AD-7623-4565-96C9-3CBA709ED24D")]

@@ -3,18 +3,18 @@ using RestSharp;
 namespace AssinadorPelvatiaSPV2.Authentication
 {
     /// <summary>
-    /// Login na API de assinatura.
+    /// Login to the signing web API.
     /// </summary>
     public static class Authentication
     {
         /// <summary>
-        /// Endereço da API de assinatura: a variável de ambiente ASSINADOR_API_URL ou, sem ela, o
-        /// endereço de produção.
+        /// The signing API's address: the environment variable ASSINADOR_API_URL or, without it, the
+        /// production address.
         /// </summary>
         public static string BaseURL => Environment.GetEnvironmentVariable("ASSINADOR_API_URL") ?? "https://signing-api.example/";
 
         /// <summary>
-        /// Devolve o token da API, ou "" quando ela recusa o usuário e a senha.
+        /// Returns the API's token, or "" when it refuses the user and password.
         /// </summary>
         public static string Auth(string user, string password)
         {

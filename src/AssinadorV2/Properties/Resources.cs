@@ -1,7 +1,7 @@
 namespace AssinadorPelvatiaSPV2.Properties
 {
     /// <summary>
-    /// Imagens embutidas no executável (Properties/logo.png é um espaço reservado em branco).
+    /// Images embedded in the executable (Properties/logo.png is a blank placeholder).
     /// </summary>
     internal static class Resources
     {
