@@ -48,9 +48,10 @@ namespace AssinadorV2.Tests
             Task.Run(() => stub.StandardOutput.ReadToEnd());
 
             var ready = new ManualResetEventSlim();
+            Form form = null;
             var ui = new Thread(() =>
             {
-                var form = new Form { ShowInTaskbar = false };
+                form = new Form { ShowInTaskbar = false };
                 form.Load += (s, e) => ready.Set();
                 Application.Run(form);
             });
@@ -58,7 +59,7 @@ namespace AssinadorV2.Tests
             ui.IsBackground = true;
             ui.Start();
             ready.Wait();
-            host = Application.OpenForms[0];
+            host = form;
         }
 
         static void Run(string file, string arguments)
