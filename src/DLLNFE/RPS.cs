@@ -110,8 +110,9 @@ namespace DLLNFE
                     //inicia o processo de assinatura
 
                     XmlDocument doc = new XmlDocument();
-                    // Entity-encoded input such as "&lt;" is decoded before parsing.
-                    string xml = System.Net.WebUtility.HtmlDecode(_AXML);
+                    // Entity-encoded input such as "&lt;COD&gt;" is decoded before parsing. Input that
+                    // is already markup is parsed as it is, so its own escapes such as "&amp;" stay.
+                    string xml = _AXML.TrimStart().StartsWith("<") ? _AXML : System.Net.WebUtility.HtmlDecode(_AXML);
                     doc.LoadXml(xml);
 
                     var xmlList = doc.GetElementsByTagName(_ATag);

@@ -10,7 +10,7 @@ namespace AssinadorV2.Tests
         public RPSTests(Fixture fixture) => this.fixture = fixture;
 
         [Theory]
-        [InlineData("COD", "<Certificate><COD id=\"c1\"><CertificateControlCode>CTRL1</CertificateControlCode><CODExporter><Name>N</Name></CODExporter></COD></Certificate>", "CODExporter")]
+        [InlineData("COD", "<Certificate><COD id=\"c1\"><CertificateControlCode>CTRL1</CertificateControlCode><CODExporter><Name a=\"&lt;1&gt;\">N &amp; M</Name></CODExporter></COD></Certificate>", "CODExporter")]
         [InlineData("CODEH", "<ns1:Root xmlns:ns1=\"urn:cod\"><ns1:CertOrigin><CODEH id=\"c1\"><CertificateControlCode>CTRL1</CertificateControlCode></CODEH></ns1:CertOrigin></ns1:Root>", "ns1:CertOrigin")]
         public void AssinarRPS_SignsTheTagUnderItsParent(string tag, string xml, string parent)
         {
