@@ -126,18 +126,20 @@ namespace AssinadorV2
                 await _connection.Start();
 
                 // Desconecta a conexão após 8 horas (limite do certificado)
+                var connection = _connection;
                 _ = Task.Run(async () =>
                 {
-                    // The timer starts only after the connection is up. If the user stopped it
+                    // The timer starts only after the connection is up and stops only this
+                    // connection, not one that a later login opens. If the user stopped it
                     // earlier, the Connected check skips a second Stop.
                     await Task.Delay(TimeSpan.FromHours(8)); // Desconecta após 8 horas (limite do certificado de assinatura)
 
-                    if (_connection.State == ConnectionState.Connected)
+                    if (connection.State == ConnectionState.Connected)
                     {
                         AppendLog("Atingido o tempo limite de conexão de 8 horas. Faça novamente o login.");
                         AppendLog("####################################");
-                        _connection.Stop();
-                        _connection.Dispose();
+                        connection.Stop();
+                        connection.Dispose();
                     }
 
                 });
