@@ -175,7 +175,7 @@ namespace AssinadorV2
 
             http.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", FToken);
 
-            await http.PostAsJsonAsync(_BaseURL + "/api/Certificate/RegisterConnection", payLoad);
+            (await http.PostAsJsonAsync(_BaseURL + "/api/Certificate/RegisterConnection", payLoad)).EnsureSuccessStatusCode();
             AppendLog("Conexão registrada.");
 
             AppendLog("Conexão registrada no servidor.");
