@@ -44,11 +44,8 @@ namespace DLLNFE
             // Every failure path returns with this output still empty.
             _AXMLSigned = "";
             X509Certificate2 certificate = new X509Certificate2();
-            X509Store store;
-            store = new X509Store("MY", StoreLocation.CurrentUser);
-            {
-                store.Open(OpenFlags.OpenExistingOnly);
-            }
+            X509Store store = new X509Store("MY", StoreLocation.CurrentUser);
+            store.Open(OpenFlags.OpenExistingOnly);
 
             X509Certificate2Collection collection = store.Certificates;
             X509Certificate2Collection collection1 = collection.Find(X509FindType.FindByTimeValid, DateTime.Now, true);
@@ -119,14 +116,13 @@ namespace DLLNFE
 
                     if (certificate.HasPrivateKey)
                     {
-                        RSA rSA = null;
-                        rSA = System.Security.Cryptography.X509Certificates.RSACertificateExtensions.GetRSAPrivateKey(certificate);
+                        RSA rsa = certificate.GetRSAPrivateKey();
 
-                        if (rSA == null)
+                        if (rsa == null)
                         {
                             // If the key is not RSA, this cast throws, and the catch block turns
                             // that into an error message.
-                            rSA = (RSA)certificate.PrivateKey;
+                            rsa = (RSA)certificate.PrivateKey;
                         }
 
                         //Se o código de controle ainda não tiver a validade do certificado, acrescenta-a
@@ -142,7 +138,7 @@ namespace DLLNFE
                             string xmlId = item.Attributes.GetNamedItem("id").InnerText;
                             SignedXml signedXml = new SignedXml(item);
 
-                            signedXml.SigningKey = rSA;
+                            signedXml.SigningKey = rsa;
 
                             Reference reference = new Reference("#" + xmlId);
 
