@@ -47,9 +47,9 @@ namespace DLLNFE
             X509Store store = new X509Store("MY", StoreLocation.CurrentUser);
             store.Open(OpenFlags.OpenExistingOnly);
 
-            X509Certificate2Collection collection = store.Certificates;
-            X509Certificate2Collection collection1 = collection.Find(X509FindType.FindByTimeValid, DateTime.Now, true);
-            X509Certificate2Collection collection2 = collection1.Find(X509FindType.FindByKeyUsage, X509KeyUsageFlags.DigitalSignature, true);
+            X509Certificate2Collection allCertificates = store.Certificates;
+            X509Certificate2Collection validCertificates = allCertificates.Find(X509FindType.FindByTimeValid, DateTime.Now, true);
+            X509Certificate2Collection signingCertificates = validCertificates.Find(X509FindType.FindByKeyUsage, X509KeyUsageFlags.DigitalSignature, true);
 
             bool isCertificateFinded = false;
 
@@ -59,7 +59,7 @@ namespace DLLNFE
                 // blank serial is never matched.
                 if (serial.Trim().Length > 0)
                 {
-                    foreach(X509Certificate2 cert in collection)
+                    foreach(X509Certificate2 cert in allCertificates)
                     {
                         // Both sides drop characters that are neither word characters, digits nor
                         // whitespace before an exact, case-sensitive comparison, so "1A:2B"
@@ -70,7 +70,7 @@ namespace DLLNFE
                             isCertificateFinded = true;
                         }
                     }
-                    foreach (X509Certificate2 cert in collection1)
+                    foreach (X509Certificate2 cert in validCertificates)
                     {
                         if (String.Equals(Regex.Replace(RemoveControlCharacters(cert.SerialNumber.Trim()), @"[^\w\d\s]", ""), Regex.Replace(serial, @"[^\w\d\s]", "")))
                         {
@@ -82,7 +82,7 @@ namespace DLLNFE
                     // set that is both time-valid and usable for digital signature overrides an
                     // earlier match, and the last match within a loop wins. A serial found only in
                     // the full store still counts as found.
-                    foreach (X509Certificate2 cert in collection2)
+                    foreach (X509Certificate2 cert in signingCertificates)
                     {
                         if (String.Equals(Regex.Replace(RemoveControlCharacters(cert.SerialNumber.Trim()), @"[^\w\d\s]", ""), Regex.Replace(serial, @"[^\w\d\s]", "")))
                         {
