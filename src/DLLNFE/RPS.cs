@@ -210,13 +210,6 @@ namespace DLLNFE
             }
             catch (Exception e)
             {
-                Exception innerMostException = e;
-                while (innerMostException.InnerException != null)
-                {
-                    innerMostException = innerMostException.InnerException;
-                }
-
-                var stackTrace = new System.Diagnostics.StackTrace(innerMostException, fNeedFileInfo: true);
                 _ALog = "Erro: " + e.Message;
             }
             return false;
