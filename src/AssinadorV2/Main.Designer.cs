@@ -22,13 +22,13 @@ namespace AssinadorV2
             label1 = new Label();
             txtUsuario = new TextBox();
             txtSenha = new TextBox();
-            button1 = new Button();
+            btnEnviar = new Button();
             tabPage2 = new TabPage();
             txtLog = new TextBox();
             panel2 = new Panel();
             btnLogin = new Button();
             panel3 = new Panel();
-            button2 = new Button();
+            btnSelecionarCertificado = new Button();
             pictureBox1 = new PictureBox();
             backgroundWorker1 = new System.ComponentModel.BackgroundWorker();
             tabControl1.SuspendLayout();
@@ -70,7 +70,7 @@ namespace AssinadorV2
             groupBox1.Controls.Add(label1);
             groupBox1.Controls.Add(txtUsuario);
             groupBox1.Controls.Add(txtSenha);
-            groupBox1.Controls.Add(button1);
+            groupBox1.Controls.Add(btnEnviar);
             groupBox1.Location = new Point(5, 5);
             groupBox1.Name = "groupBox1";
             groupBox1.Size = new Size(454, 194);
@@ -114,20 +114,20 @@ namespace AssinadorV2
             txtSenha.Size = new Size(154, 23);
             txtSenha.TabIndex = 10;
             // 
-            // button1
+            // btnEnviar
             // 
-            button1.BackColor = Color.Red;
-            button1.Cursor = Cursors.Hand;
-            button1.FlatStyle = FlatStyle.Flat;
-            button1.ForeColor = SystemColors.Window;
-            button1.Location = new Point(192, 138);
-            button1.Margin = new Padding(2);
-            button1.Name = "button1";
-            button1.Size = new Size(78, 32);
-            button1.TabIndex = 11;
-            button1.Text = "Enviar";
-            button1.UseVisualStyleBackColor = false;
-            button1.Click += button1_Click_1;
+            btnEnviar.BackColor = Color.Red;
+            btnEnviar.Cursor = Cursors.Hand;
+            btnEnviar.FlatStyle = FlatStyle.Flat;
+            btnEnviar.ForeColor = SystemColors.Window;
+            btnEnviar.Location = new Point(192, 138);
+            btnEnviar.Margin = new Padding(2);
+            btnEnviar.Name = "btnEnviar";
+            btnEnviar.Size = new Size(78, 32);
+            btnEnviar.TabIndex = 11;
+            btnEnviar.Text = "Enviar";
+            btnEnviar.UseVisualStyleBackColor = false;
+            btnEnviar.Click += btnEnviar_Click;
             // 
             // tabPage2
             // 
@@ -178,7 +178,7 @@ namespace AssinadorV2
             // panel3
             // 
             panel3.BackColor = SystemColors.Window;
-            panel3.Controls.Add(button2);
+            panel3.Controls.Add(btnSelecionarCertificado);
             panel3.Controls.Add(pictureBox1);
             panel3.Dock = DockStyle.Top;
             panel3.ForeColor = SystemColors.Window;
@@ -187,20 +187,20 @@ namespace AssinadorV2
             panel3.Size = new Size(475, 78);
             panel3.TabIndex = 3;
             // 
-            // button2
+            // btnSelecionarCertificado
             // 
-            button2.BackColor = Color.Red;
-            button2.Cursor = Cursors.Hand;
-            button2.FlatStyle = FlatStyle.Flat;
-            button2.ForeColor = SystemColors.Window;
-            button2.Location = new Point(305, 28);
-            button2.Margin = new Padding(2);
-            button2.Name = "button2";
-            button2.Size = new Size(158, 34);
-            button2.TabIndex = 15;
-            button2.Text = "Selecionar Certificado";
-            button2.UseVisualStyleBackColor = false;
-            button2.Click += button2_Click;
+            btnSelecionarCertificado.BackColor = Color.Red;
+            btnSelecionarCertificado.Cursor = Cursors.Hand;
+            btnSelecionarCertificado.FlatStyle = FlatStyle.Flat;
+            btnSelecionarCertificado.ForeColor = SystemColors.Window;
+            btnSelecionarCertificado.Location = new Point(305, 28);
+            btnSelecionarCertificado.Margin = new Padding(2);
+            btnSelecionarCertificado.Name = "btnSelecionarCertificado";
+            btnSelecionarCertificado.Size = new Size(158, 34);
+            btnSelecionarCertificado.TabIndex = 15;
+            btnSelecionarCertificado.Text = "Selecionar Certificado";
+            btnSelecionarCertificado.UseVisualStyleBackColor = false;
+            btnSelecionarCertificado.Click += btnSelecionarCertificado_Click;
             // 
             // pictureBox1
             // 
@@ -227,7 +227,7 @@ namespace AssinadorV2
             StartPosition = FormStartPosition.CenterScreen;
             Text = "Assinador PelvatiaSP";
             FormClosed += Main_FormClosed;
-            Load += Form1_Load;
+            Load += Main_Load;
             Shown += Main_Shown;
             tabControl1.ResumeLayout(false);
             tabPage1.ResumeLayout(false);
@@ -254,8 +254,8 @@ namespace AssinadorV2
         private Label label1;
         private TextBox txtUsuario;
         private TextBox txtSenha;
-        private Button button1;
-        private Button button2;
+        private Button btnEnviar;
+        private Button btnSelecionarCertificado;
         private System.ComponentModel.BackgroundWorker backgroundWorker1;
     }
 }

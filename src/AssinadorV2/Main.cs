@@ -48,7 +48,7 @@ namespace AssinadorV2
             InitializeComponent();
         }
 
-        private async void Form1_Load(object sender, EventArgs e)
+        private async void Main_Load(object sender, EventArgs e)
         {
 
         }
@@ -233,7 +233,7 @@ namespace AssinadorV2
         /// A certificate must be chosen before login, and an empty string from Auth means the
         /// credentials were rejected.
         /// </summary>
-        private async void button1_Click_1(object sender, EventArgs e)
+        private async void btnEnviar_Click(object sender, EventArgs e)
         {
             // Verifica se algum certificado foi selecionado
             if ((FSerial.Trim().Length < 1))
@@ -252,7 +252,7 @@ namespace AssinadorV2
                 tabControl1.SelectedIndex = 1;
 
                 // Oculta o botão de selecionar certificado
-                button2.Visible = false;
+                btnSelecionarCertificado.Visible = false;
 
                 await RegisterHub();
             }
@@ -264,7 +264,7 @@ namespace AssinadorV2
 
         }
 
-        private void button2_Click(object sender, EventArgs e)
+        private void btnSelecionarCertificado_Click(object sender, EventArgs e)
         {
             SelCertificateView frm = new SelCertificateView();
             if (frm.ShowDialog() == DialogResult.OK)
@@ -275,8 +275,8 @@ namespace AssinadorV2
 
         /// <summary>
         /// This button sits on the log tab, which is shown only after login. RegisterHub assigns
-        /// _connection before anything else. button2 stays hidden, so the next login reuses
-        /// FSerial.
+        /// _connection before anything else. btnSelecionarCertificado stays hidden, so the next
+        /// login reuses FSerial.
         /// </summary>
         private void btnLogin_Click(object sender, EventArgs e)
         {

@@ -23,7 +23,7 @@ namespace AssinadorV2.Tests
                 ((TextBox)Fixture.Field(main, "txtUsuario")).Text = "joao";
                 ((TextBox)Fixture.Field(main, "txtSenha")).Text = "senha";
             }));
-            Fixture.Click(main, "button1");
+            Fixture.Click(main, "btnEnviar");
             Fixture.WaitForLog(main, "Conexão registrada no servidor.");
             return main;
         }
@@ -44,7 +44,7 @@ namespace AssinadorV2.Tests
             {
                 Assert.Equal("Assinador PelvatiaSP", main.Text);
                 Assert.NotNull(((PictureBox)Fixture.Field(main, "pictureBox1")).Image);
-                Assert.Equal("Selecionar Certificado", ((Button)Fixture.Field(main, "button2")).Text);
+                Assert.Equal("Selecionar Certificado", ((Button)Fixture.Field(main, "btnSelecionarCertificado")).Text);
                 Assert.Equal(0, ((TabControl)Fixture.Field(main, "tabControl1")).SelectedIndex);
                 main.Close();
             }));
@@ -75,7 +75,7 @@ namespace AssinadorV2.Tests
             main.Invoke(new Action(() =>
             {
                 Assert.Equal(1, ((TabControl)Fixture.Field(main, "tabControl1")).SelectedIndex);
-                Assert.False(((Button)Fixture.Field(main, "button2")).Visible);
+                Assert.False(((Button)Fixture.Field(main, "btnSelecionarCertificado")).Visible);
                 main.Close();
             }));
         }
