@@ -85,11 +85,10 @@ namespace AssinadorV2
                         var result = response.TrimStart('"').TrimEnd('"');
                         var resultado = JsonSerializer.Deserialize<CertificateXMLResponse>(result);
 
-                        string originalText;
                         // The XML arrives as Base64 of UTF-8 bytes. Bad Base64 throws, which ends
                         // only this request in the catch below.
                         byte[] bytearray = Convert.FromBase64String(resultado.XML);
-                        originalText = Encoding.UTF8.GetString(bytearray);
+                        string originalText = Encoding.UTF8.GetString(bytearray);
 
                         AppendLog("XML recebido (" + resultado.CertificateDataId + "). Assinando...");
 
@@ -236,7 +235,7 @@ namespace AssinadorV2
         private async void btnEnviar_Click(object sender, EventArgs e)
         {
             // Verifica se algum certificado foi selecionado
-            if ((FSerial.Trim().Length < 1))
+            if (FSerial.Trim().Length < 1)
             {
                 MessageBox.Show("Selecione um certificado antes de efetuar essa operação");
                 return;
