@@ -126,7 +126,7 @@ namespace DLLNFE
                         }
 
                         //Se o código de controle ainda não tiver a validade do certificado, acrescenta-a
-                        if (doc.GetElementsByTagName("CertificateControlCode").Item(0).InnerText.Split("-".ToArray()).Count() <= 1)
+                        if (doc.GetElementsByTagName("CertificateControlCode").Item(0).InnerText.Split('-').Length <= 1)
                         {
                             doc.GetElementsByTagName("CertificateControlCode").Item(0).InnerText = doc.GetElementsByTagName("CertificateControlCode").Item(0).InnerText + "-" + certificate.NotAfter;
                         }
@@ -163,7 +163,7 @@ namespace DLLNFE
 
                             //atribui o valor da assinatura
                             XmlElement XmlSignatureValue = doc.CreateElement("SignatureValue", xmlSignatured.NamespaceURI);
-                            string s = System.Convert.ToBase64String(signedXml.Signature.SignatureValue);
+                            string s = Convert.ToBase64String(signedXml.Signature.SignatureValue);
                             XmlText text = doc.CreateTextNode(s);
                             XmlSignatureValue.AppendChild(text);
 
